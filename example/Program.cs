@@ -1,0 +1,30 @@
+#:project ../src/Navsuite.csproj
+using System;
+using Torrimex.Navsuite.ClientChannelHandling;
+using Torrimex.Navsuite.ClientChannels;
+using Torrimex.Navsuite.ModelServer;
+using Torrimex.Navsuite.ServerStatusTracking;
+
+class Program
+{
+    static void Main()
+    {
+        ModelServerFacade.AddChannel("Speed", "Speed");
+        ModelServerFacade.AddChannel("Depth", "Depth");
+        ClientChannelHandler.Instance.Initialize();
+        ModelServerFacade.SetChannelValue("Speed", 12.5, "12.5 kn");
+        ModelServerFacade.SetChannelValue("Depth", 40.2, "40.2 m");
+        PrintChannels();
+        MasterAvailabilityHandler.Instance.OnMasterUnavailable();
+        PrintChannels();
+        ClientChannelHandler.Instance.ShutDown();
+    }
+
+    private static void PrintChannels()
+    {
+        foreach (ClientChannel channel in ClientChannelHandler.Instance.ClientChannels)
+        {
+            Console.WriteLine("{0}: {1}", channel.ChannelID, channel.TextValue);
+        }
+    }
+}
