@@ -10,10 +10,8 @@ class Program
     static void Main()
     {
         ModelServerFacade.AddChannel("Speed", "Speed");
-        ModelServerFacade.AddChannel("Depth", "Depth");
         ClientChannelHandler.Instance.Initialize();
         ModelServerFacade.SetChannelValue("Speed", 12.5, "12.5 kn");
-        ModelServerFacade.SetChannelValue("Depth", 40.2, "40.2 m");
         PrintChannels();
         MasterAvailabilityHandler.Instance.OnMasterUnavailable();
         PrintChannels();

@@ -1,4 +1,4 @@
-// Stand-in for the model server, a server this project does not hold: it keeps channels and observers in memory.
+// Stand-in for the model server, which is not in this project: it keeps channels and observers in memory.
 using System;
 using System.Collections.Generic;
 using Torrimex.Navsuite.ClientChannels;

@@ -11,8 +11,8 @@ namespace Torrimex.Navsuite.ClientChannels
             MeasurementType = measurementType;
         }
 
-        public string ChannelID { get; private set; }
-        public string MeasurementType { get; private set; }
+        public string ChannelID { get; }
+        public string MeasurementType { get; }
         public Guid ID { get; set; }
         public ArrayList Observers { get; set; }
         public object CurrentValue { get; private set; }

@@ -21,8 +21,8 @@ namespace Torrimex.Navsuite.CommandQueue
             ObserverID = observerID;
         }
 
-        public string ChannelID { get; private set; }
-        public Guid ObserverID { get; private set; }
+        public string ChannelID { get; }
+        public Guid ObserverID { get; }
     }
 
     public class AttachChannelObserverCmd : ChannelObserverCmd

@@ -9,6 +9,6 @@ namespace Torrimex.Navsuite.Common.UnitConversion
             MeasurementType = measurementType;
         }
 
-        public string MeasurementType { get; private set; }
+        public string MeasurementType { get; }
     }
 }
