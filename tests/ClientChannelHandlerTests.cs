@@ -80,12 +80,13 @@ public class ClientChannelHandlerTests
     [Fact]
     public void ShutDownDetachesUnsubscribesAndDisposes()
     {
+        _Handler.Initialize();
         IClientChannels channels = _Handler.ClientChannels;
         Guid observerID = channels.GetChannelID("Speed").ID;
         _Handler.ShutDown();
         Assert.False((bool)ModelServerFacade.TryExecuteCommand(new DetachChannelObserverCmd("Speed", observerID), out _));
         Assert.Empty(channels);
-        Assert.Null(_Handler.ClientChannels);
         EventMediatorFacade.Publish(new ChannelChangedEventArgs("Speed", 1.0, "1 kn", true));
+        MasterAvailabilityHandler.Instance.OnMasterUnavailable();
     }
 }

@@ -12,7 +12,7 @@ namespace Torrimex.Navsuite.EventMediatorInterface
             EventType = eventType;
         }
 
-        public Type EventType { get; private set; }
+        public Type EventType { get; }
     }
 }
 
@@ -28,10 +28,10 @@ namespace Torrimex.Navsuite.EventMediatorPublishableEvents
             IsAvailable = isAvailable;
         }
 
-        public string ChannelID { get; private set; }
-        public object CurrentValue { get; private set; }
-        public string TextValue { get; private set; }
-        public bool IsAvailable { get; private set; }
+        public string ChannelID { get; }
+        public object CurrentValue { get; }
+        public string TextValue { get; }
+        public bool IsAvailable { get; }
     }
 }
 
@@ -43,7 +43,10 @@ namespace Torrimex.Navsuite.EventMediator
 
         public static void Subscribe(object subscriber)
         {
-            _Subscribers.Add(subscriber);
+            if (!_Subscribers.Contains(subscriber))
+            {
+                _Subscribers.Add(subscriber);
+            }
         }
 
         public static void Unsubscribe(object subscriber)

@@ -126,6 +126,7 @@ namespace Torrimex.Navsuite.ClientChannelHandling
 
             // Unsubscribe from the event Mediator //
             EventMediatorFacade.Unsubscribe(this);
+            MasterAvailabilityHandler.Instance.MasterUnavailable -= new EventHandler<EventArgs>(Instance_MasterUnavailable);
             if (_ClientChannels != null)
             {
                 ((IDisposable)_ClientChannels).Dispose();
@@ -204,10 +205,11 @@ namespace Torrimex.Navsuite.ClientChannelHandling
 
         public void Initialize()
         {
-            //Subscribe to MasterAvailability event//
-            MasterAvailabilityHandler.Instance.MasterUnavailable += new EventHandler<EventArgs>(Instance_MasterUnavailable);
             if (PopulateChannels())
             {
+                //Subscribe to MasterAvailability event//
+                MasterAvailabilityHandler.Instance.MasterUnavailable -= new EventHandler<EventArgs>(Instance_MasterUnavailable);
+                MasterAvailabilityHandler.Instance.MasterUnavailable += new EventHandler<EventArgs>(Instance_MasterUnavailable);
                 EventMediatorFacade.Subscribe(this);
                 SubscribeToChannels();
                 _Initialized = true;
