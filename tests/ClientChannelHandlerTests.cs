@@ -30,7 +30,7 @@ public class ClientChannelHandlerTests
     {
         ClientChannel observer = new ClientChannel(channelID, null);
         observer.Observers = new System.Collections.ArrayList();
-        _Handler.ClientChannels.GetChannelID(channelID).Observers.Add(observer);
+        _Handler.ClientChannels.GetChannel(channelID).Observers.Add(observer);
         return observer;
     }
 
@@ -39,7 +39,7 @@ public class ClientChannelHandlerTests
     {
         foreach (string channelID in new string[] { "Speed", "Depth" })
         {
-            Assert.False((bool)ModelServerFacade.TryExecuteCommand(new AttachChannelObserverCmd(channelID, _Handler.ClientChannels.GetChannelID(channelID).ID), out _));
+            Assert.False((bool)ModelServerFacade.TryExecuteCommand(new AttachChannelObserverCmd(channelID, _Handler.ClientChannels.GetChannel(channelID).ID), out _));
         }
     }
 
@@ -82,7 +82,7 @@ public class ClientChannelHandlerTests
     {
         _Handler.Initialize();
         IClientChannels channels = _Handler.ClientChannels;
-        Guid observerID = channels.GetChannelID("Speed").ID;
+        Guid observerID = channels.GetChannel("Speed").ID;
         _Handler.ShutDown();
         Assert.False((bool)ModelServerFacade.TryExecuteCommand(new DetachChannelObserverCmd("Speed", observerID), out _));
         Assert.Empty(channels);

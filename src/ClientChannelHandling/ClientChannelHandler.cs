@@ -144,7 +144,7 @@ namespace Torrimex.Navsuite.ClientChannelHandling
             ClientChannelHandler.TraceLogFilter.WriteLine(TraceLevel.Verbose,
                 "OnChannelChanged event received for channel {0} newValue {1}",
                 channelID, currentValue.ToString());
-            _ClientChannels.GetChannelID(channelID).OnChannelChanged(channelID, currentValue, textValue, isAvailable);
+            _ClientChannels.GetChannel(channelID).OnChannelChanged(channelID, currentValue, textValue, isAvailable);
         }
 
         #endregion OnChannelChanged event handler

@@ -38,7 +38,7 @@ namespace Torrimex.Navsuite.ClientChannels
 
     public class ClientChannelCollection : ArrayList, IClientChannels, IDisposable
     {
-        public ClientChannel GetChannelID(string channelID)
+        public ClientChannel GetChannel(string channelID)
         {
             foreach (ClientChannel channel in this)
             {

@@ -5,7 +5,7 @@ namespace Torrimex.Navsuite.ClientChannels
 {
     public interface IClientChannels : IEnumerable
     {
-        ClientChannel GetChannelID(string channelID);
+        ClientChannel GetChannel(string channelID);
     }
 
     public interface IClientChannel
