@@ -150,7 +150,7 @@ namespace Torrimex.Navsuite.ClientChannelHandling
         #endregion OnChannelChanged event handler
 
         [EventHandlerAttribute(typeof(LocalUnitFormatChangedEventArgs))]
-        private void OnUnitFormatChangedEventArgs(string measurementType)
+        private void OnUnitFormatChanged(string measurementType)
         {
             foreach (Torrimex.Navsuite.ClientChannels.ClientChannel clientChannel in _ClientChannels)
             {
