@@ -178,10 +178,10 @@ namespace Torrimex.Navsuite.ClientChannelHandling
 
         private bool PopulateChannels()
         {
-            ICommand pPopulateChannels = new GetChannelsCollectionCmd();
+            ICommand getChannelsCollection = new GetChannelsCollectionCmd();
             Exception exception = null;
 
-            Object channels = ModelServerFacade.TryExecuteCommand(pPopulateChannels, out exception);
+            Object channels = ModelServerFacade.TryExecuteCommand(getChannelsCollection, out exception);
             if (exception != null)
             {
                 ClientChannelHandler.TraceLogFilter.WriteLine(
